@@ -10,7 +10,6 @@ using System;
 using EPiServer.Core;
 using EPiServer.Core.Html;
 using EPiServer.PlugIn;
-using EPiServer.Security;
 using EPiServer.SpecializedProperties;
 using System.Text;
 using System.Xml;

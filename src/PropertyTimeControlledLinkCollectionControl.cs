@@ -9,7 +9,6 @@ using EPiServer.Core;
 using EPiServer.Core.Html;
 using EPiServer.PlugIn;
 using EPiServer.SpecializedProperties;
-using EPiServer.Security;
 using EPiServer.Web.PropertyControls;
 using EPiServer;
 using WelviRa.TimeControlledLinkCollection.TimeControlledLinkItemCollection;

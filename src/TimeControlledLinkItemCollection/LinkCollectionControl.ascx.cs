@@ -11,7 +11,6 @@ using System;
 using System.Web.UI;
 using EPiServer;
 using System.Web.UI.WebControls;
-using EPiServer.Security;
 using EPiServer.Core.Html;
 using EPiServer.SpecializedProperties;
 using EPiServer.Core;
