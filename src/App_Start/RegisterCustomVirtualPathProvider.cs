@@ -5,6 +5,8 @@
 using System.Web;
 using System.Web.Hosting;
 
+[assembly: PreApplicationStartMethod(typeof(WelviRa.TimeControlledLinkCollection.App_Start.RegisterCustomVirtualPathProvider), "Start")]
+
 namespace WelviRa.TimeControlledLinkCollection.App_Start
 {
     public static class RegisterCustomVirtualPathProvider
