@@ -132,7 +132,7 @@ namespace WelviRa.TimeControlledLinkCollection.TimeControlledLinkItemCollection
             // Row -1 tells Update to append a new item, because Update treats any out-of-range row
             // as new. Null arguments format as empty strings, giving OpenDialog_<ClientID>('', '',
             // '', '-1').
-            btnAdd.OnClientClick = GetEditDialog(null, null, null, -1);
+            btnAdd.OnClientClick = GetEditDialog(null, null, null, -1) + "; return false;";
             btnAdd.Text = LanguageManager.Instance.Translate("/LinkItemCollection/addLink");
             // Binds on every request, postbacks included; the event handlers bind again after they
             // change the collection.
