@@ -1,6 +1,10 @@
 #!/bin/bash
-# Builds the plug-in, the host stand-in and the tests, then runs the tests under Mono.
-set -e
+# Builds the plug-in, the host stand-in and the tests, starts the example site, and runs the tests
+# under Mono.
 cd "$(dirname "$0")/.."
-dotnet build tests -c Release -nologo -v q
+dotnet build tests -c Release -nologo -v q || exit 1
+bash example/start.sh || exit 1
 mono ~/.nuget/packages/nunit.consolerunner/3.22.0/tools/nunit3-console.exe --inprocess --noresult tests/bin/Release/net48/WelviRa.TimeControlledLinkCollection.Tests.dll
+result=$?
+bash example/start.sh stop
+exit $result
