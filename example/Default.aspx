@@ -37,7 +37,7 @@
 </script>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>Edit</title></head>
+<head runat="server"><meta charset="utf-8" /><title>Edit</title></head>
 <body>
 <form id="form1" runat="server">
     <h1><%= ((PageDefinitionTypePlugInAttribute)Attribute.GetCustomAttribute(typeof(PropertyTimeControlledLinkCollection), typeof(PageDefinitionTypePlugInAttribute))).DisplayName %></h1>
