@@ -30,8 +30,8 @@ namespace WelviRa.TimeControlledLinkCollection
         }
 
         /// <summary>
-        /// Both constructors set this to the nb-NO culture, which is used for writing and for
-        /// parsing dates.
+        /// Both constructors, and deserialization (view state), set this to the nb-NO culture,
+        /// which is used for writing and for parsing dates.
         /// </summary>
         public CultureInfo CultureToSaveDate
         {
@@ -40,6 +40,12 @@ namespace WelviRa.TimeControlledLinkCollection
 
         public TimeControlledLinkItem()
             : base()
+        {
+            SetCulture();
+        }
+
+        [System.Runtime.Serialization.OnDeserialized]
+        private void SetCulture(System.Runtime.Serialization.StreamingContext context)
         {
             SetCulture();
         }

@@ -34,7 +34,16 @@ namespace WelviRa.TimeControlledLinkCollection.Tests
         [Test]
         public void EditControlAddsMovesDeletesAndSaves()
         {
+            // First, on the fresh site that tests/run.sh starts with no saved value: a dated link
+            // that comes back from view state is written on Save.
             Directory.CreateDirectory(Path.GetDirectoryName(SavedFile));
+            File.Delete(SavedFile);
+            page = client.GetStringAsync(Site + "Default.aspx").Result;
+            string control = Regex.Match(page, "OpenDialog_(\\w+)\\(").Groups[1].Value;
+            Post(new Dictionary<string, string> { { control + "$hdnRowUpdate", "-1" }, { control + "$hdnLinkUpdate", "/page.aspx?id=2" }, { control + "$hdnStartUpdate", "2026-01-02 10:00" } });
+            Post(new Dictionary<string, string> { { "btnSaveProperty", "Save" } });
+            StringAssert.Contains("<span class='start'>02.01.2026 10.00.00</span>", File.ReadAllText(SavedFile));
+
             File.WriteAllText(SavedFile, "<links><ul><a href=\"/page.aspx?id=1\">1</a><span class='start'></span><span class='end'></span></ul>"
                 + "<ul><a href=\"http://example.com/\">Example</a><span class='start'></span><span class='end'></span></ul>"
                 + "<ul><a href=\"/page.aspx?id=3\">3</a><span class='start'></span><span class='end'></span></ul></links>");
@@ -42,7 +51,6 @@ namespace WelviRa.TimeControlledLinkCollection.Tests
             StringAssert.Contains("value=\"Add link\"", page);
             StringAssert.Contains(">Home</a>", page);
             StringAssert.Contains("[page not active]", page);
-            string control = Regex.Match(page, "OpenDialog_(\\w+)\\(").Groups[1].Value;
 
             Post(new Dictionary<string, string> { { control + "$hdnRowUpdate", "-1" }, { control + "$hdnLinkUpdate", "/page.aspx?id=2" }, { control + "$hdnStartUpdate", "2026-01-02 10:00" } });
             StringAssert.Contains(">News</a>", page);
