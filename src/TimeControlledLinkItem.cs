@@ -98,7 +98,7 @@ namespace WelviRa.TimeControlledLinkCollection
 
             sb.Append("<ul>");
             sb.Append(base.ToMappedLink());
-            sb.Append(String.Format("<span class='text'>{0}</span>", Text ?? String.Empty));
+            sb.Append(String.Format("<span class='text'>{0}</span>", HttpUtility.HtmlEncode(Text ?? String.Empty)));
             // ToString with a culture uses that culture's general date and time pattern, which
             // keeps seconds but drops fractions.
             sb.Append(String.Format("<span class='start'>{0}</span>", StartPublish.HasValue ? StartPublish.Value.ToString(CultureToSaveDate) : String.Empty));

@@ -122,6 +122,9 @@ namespace WelviRa.TimeControlledLinkCollection.Tests
             TimeControlledLinkItem gone = new TimeControlledLinkCollection("<ul><a href=\"~/link/" + Guid.NewGuid().ToString("N") + ".aspx\">Gone</a><span class='start'>not a date</span></ul>")[0];
             StringAssert.StartsWith("~/link/", gone.Href);
             Assert.IsNull(gone.StartPublish);
+
+            TimeControlledLinkItem marked = new TimeControlledLinkCollection("<ul><a href=\"/x\">&lt;b&gt;Bold&lt;/b&gt;</a></ul>")[0];
+            StringAssert.Contains("<span class='text'>&lt;b&gt;Bold&lt;/b&gt;</span>", marked.ToString());
         }
     }
 }
