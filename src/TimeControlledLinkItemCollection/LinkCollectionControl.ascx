@@ -15,8 +15,8 @@
                 <%# IsPageVisibleInMenu((TimeControlledLinkItem)Container.DataItem) ? "" : "[not in menu]" %>
             </td>
             <td>
-                <asp:Button ID="ImageButtonUp" runat="server" Text="&#8593;" OnCommand="MoveUp_Click" CommandArgument="<%# Container.ItemIndex %>" Visible="<%# ShowMoveUpNarrow(Container.ItemIndex + 1) %>" />
-                <asp:Button ID="ImageButtonDown" runat="server" Text="&#8595;" OnCommand="MoveDown_Click" CommandArgument="<%# Container.ItemIndex %>" Visible="<%# ShowMoveDownNarrow(Container.ItemIndex + 1) %>" />
+                <asp:Button ID="ImageButtonUp" runat="server" Text="&#8593;" OnCommand="MoveUp_Click" CommandArgument="<%# Container.ItemIndex %>" Visible="<%# ShowMoveUpArrow(Container.ItemIndex + 1) %>" />
+                <asp:Button ID="ImageButtonDown" runat="server" Text="&#8595;" OnCommand="MoveDown_Click" CommandArgument="<%# Container.ItemIndex %>" Visible="<%# ShowMoveDownArrow(Container.ItemIndex + 1) %>" />
                 <a href="#" onclick="<%# GetEditDialog(((TimeControlledLinkItem)Container.DataItem).Href, ((TimeControlledLinkItem)Container.DataItem).StartPublish, ((TimeControlledLinkItem)Container.DataItem).EndPublish, CurrentRow++) %>; return false;">Edit</a>
                 <EPiServer:ToolButton ID="uiBtnDelete" runat="server" Text="Delete" OnCommand="DeleteButton_Command" CommandArgument="<%# Container.ItemIndex %>" />
             </td>

@@ -314,14 +314,14 @@ namespace WelviRa.TimeControlledLinkCollection.TimeControlledLinkItemCollection
 
         /// <summary>
         /// Takes a one-based position. With three links, up is hidden at 1 and down is hidden at 3,
-        /// since ShowMoveDownNarrow compares with Count.
+        /// since ShowMoveDownArrow compares with Count.
         /// </summary>
-        protected bool ShowMoveUpNarrow(int itemIndex)
+        protected bool ShowMoveUpArrow(int itemIndex)
         {
             return itemIndex != 1;
         }
         
-        protected bool ShowMoveDownNarrow(int itemIndex)
+        protected bool ShowMoveDownArrow(int itemIndex)
         {
             return itemIndex != this.NewLinkCollection.Count;
         }
