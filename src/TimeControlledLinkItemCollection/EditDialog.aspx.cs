@@ -16,7 +16,7 @@ namespace WelviRa.TimeControlledLinkCollection.TimeControlledLinkItemCollection
 {
     public partial class EditDialog : EPiServer.EditPage
     {
-        private readonly string m_linkDataBrowserUrl = EPiServer.UriSupport.ResolveUrlFromUtilBySettings("DateBrowser.aspx");
+        private readonly string m_DateBrowserUrl = EPiServer.UriSupport.ResolveUrlFromUtilBySettings("DateBrowser.aspx");
         private readonly string m_LinkEditorUrl = EPiServer.UriSupport.ResolveUrlFromUIBySettings("editor/dialogs/HyperlinkProperties.aspx");
 
         /// <summary>
@@ -61,8 +61,8 @@ namespace WelviRa.TimeControlledLinkCollection.TimeControlledLinkItemCollection
                 // The handlers are set only on the first request, and the trailing return false
                 // stops the button from posting the dialog back.
                 btnSelectLink.OnClientClick = GetLinkDialog()+ " return false;";
-                btnStartPublish.OnClientClick = GetOpenDateBrowerFunction(txtStartPublish) + " return false;";
-                btnEndPublish.OnClientClick = GetOpenDateBrowerFunction(txtEndPublish) + " return false;";
+                btnStartPublish.OnClientClick = GetOpenDateBrowserFunction(txtStartPublish) + " return false;";
+                btnEndPublish.OnClientClick = GetOpenDateBrowserFunction(txtEndPublish) + " return false;";
 
                 // Set current date as default
                 txtStartPublish.Text = GetItemDate(DateTime.Now);
@@ -80,9 +80,9 @@ namespace WelviRa.TimeControlledLinkCollection.TimeControlledLinkItemCollection
             return HtmlEditor.GetFileManagerBrowserUrl(this.CurrentPage.PageLink, this.CurrentPage.ParentLink, (int)(CurrentPage["PageFolderID"]));
         }
 
-        private string GetOpenDateBrowerFunction(System.Web.UI.WebControls.TextBox txtDate)
+        private string GetOpenDateBrowserFunction(System.Web.UI.WebControls.TextBox txtDate)
         {
-            return string.Format("EPi.CreateDateBrowserDialog('{0}', '{1}');", m_linkDataBrowserUrl, txtDate.ClientID);
+            return string.Format("EPi.CreateDateBrowserDialog('{0}', '{1}');", m_DateBrowserUrl, txtDate.ClientID);
         }
         
         private string GetLinkDialog()
