@@ -102,12 +102,12 @@ namespace WelviRa.TimeControlledLinkCollection.PluginLoader
                 return null;
             }
 
-            var ass = System.Reflection.Assembly.LoadFile(assemblyPart);
+            var assembly = System.Reflection.Assembly.LoadFile(assemblyPart);
 
-            if (ass != null)
+            if (assembly != null)
             {
                 // Returns null when the assembly holds no resource by that name.
-                return ass.GetManifestResourceStream(resourcePart);
+                return assembly.GetManifestResourceStream(resourcePart);
             }
             return null;
 
