@@ -67,21 +67,19 @@ namespace WelviRa.TimeControlledLinkCollection
             if (anchorNode.SelectSingleNode("span[@class='start']") != null)
             {
                 DateTime date;
-                String str = Convert.ToString(anchorNode.SelectSingleNode("span[@class='start']").InnerText);
+                String str = anchorNode.SelectSingleNode("span[@class='start']").InnerText;
                 // An empty span, as written for a missing date, fails to parse and leaves the time
                 // null.
-                bool result = TryParse(str, out date, CultureToSaveDate);
-                if (result)
+                if (TryParse(str, out date, CultureToSaveDate))
                 {
                     StartPublish = date;
                 }
             }
             if (anchorNode.SelectSingleNode("span[@class='end']") != null)
             {
-                String str = Convert.ToString(anchorNode.SelectSingleNode("span[@class='end']").InnerText);
+                String str = anchorNode.SelectSingleNode("span[@class='end']").InnerText;
                 DateTime date;
-                bool result = TryParse(str, out date, CultureToSaveDate);
-                if (result)
+                if (TryParse(str, out date, CultureToSaveDate))
                 {
                     EndPublish = date;
                 }
@@ -131,7 +129,7 @@ namespace WelviRa.TimeControlledLinkCollection
             // returns the mapped URL when the stored href converts, and the raw href otherwise.
             get
             {
-                string mapped = string.Empty;
+                string mapped;
                 if (!EPiServer.Web.PermanentLinkMapStore.TryToMapped(base.Href, out mapped))
                     return base.Href;
                 else
